@@ -221,7 +221,7 @@ namespace ZENLEREX.Client.Gy
                         {
                             // Help is raised as an F1 key press so it follows the same path as the
                             // F1 key.
-                            SendKeys.Send("{F1}");
+                            this.OnKeyDown(new KeyEventArgs(Keys.F1));
                         }
                         else if (str == "ExitButton")
                         {
