@@ -192,10 +192,7 @@ namespace ZENLEREX.Win.Frm
         /// </summary>
         public void UpdateQueryData(DataTable Table)
         {
-            foreach (DataRow row in Table.Rows)
-            {
-                this.QueryData.LoadDataRow(row.ItemArray, true);
-            }
+            this.QueryData.Merge(Table);
         }
     }
 }
