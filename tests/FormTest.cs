@@ -99,10 +99,11 @@ namespace ZENLEREX.Client.Gy.Tests
         }
 
         /// <summary>
-        /// Presses the keys on the list's window through the X server and lets the list take them.
+        /// Presses the keys in the grid through the X server and lets the list take them.
         /// </summary>
         protected void Press(string keys)
         {
+            this.Grid.Focus();
             Process.Start("xdotool", "key --window " + this.List.Handle + " " + keys).WaitForExit();
             for (int i = 0; i < 20; i++)
             {
