@@ -91,11 +91,12 @@ namespace ZENLEREX.Win.Common
         public static bool Security(string SecurityCode)
         {
             DataSet set = AccessDataSet.Execute("Gy_UserRight_QueryOne", SetCondition(new DataTable("QueryCondition"), "UserCode", StaticVariable.UserCode, "RightCode", SecurityCode));
-            if ((set != null) && (set.Tables[0].Rows.Count == 0))
+            bool held = (set != null) && (set.Tables[0].Rows.Count != 0);
+            if ((set != null) && !held)
             {
                 MessageWindow.Show("用户[" + StaticVariable.UserCode + "]没有此操作的权限(" + SecurityCode + ")！", StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
-            return (set != null) && (set.Tables[0].Rows.Count != 0);
+            return held;
         }
 
         /// <summary>
