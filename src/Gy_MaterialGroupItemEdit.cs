@@ -195,7 +195,7 @@ namespace ZENLEREX.Client.Gy
             {
                 // After an add the dialog stays open and setting state 0 again resets it for the
                 // next entry; update and copy close on success.
-                if (base.OperationState == 0)
+                if ((base.OperationState == 0) && !base.Copy)
                 {
                     base.OperationState = 0;
                 }

@@ -134,7 +134,7 @@ namespace ZENLEREX.Client.Gy
         {
             Gy_MaterialGroupItemEdit edit = new Gy_MaterialGroupItemEdit();
             InputComboBox box = (InputComboBox) CommonFunction.FindControl(this, "MaterialGroupCode");
-            edit.MaterialGroupCode = box.SelectedValue.ToString().Trim();
+            edit.MaterialGroupCode = Convert.ToString(box.SelectedValue).Trim();
             edit.MaterialGroupName = box.Text.ToString().Trim();
             edit.QueryData = base.QueryReturnTable;
             edit.OperationState = 0;

@@ -38,6 +38,11 @@ namespace ZENLEREX.Client.Gy.Tests
             Assert.Equal("01 原材料 03 木材  1 ", this.Item("03"));
             Assert.Equal("0103 铜材", this.Root.Nodes[0].Nodes[2].Text);
             Assert.Equal("03 木材", this.Root.Nodes[2].Text);
+            // With no material group the dialog still opens, with an empty group.
+            ((System.Data.DataTable) ((ComboBox) CommonFunction.FindControl(this.List, "MaterialGroupCode")).DataSource).Clear();
+            this.Answer(form => { this.seen.Add("无" + Value(form, "MaterialGroupCode")); Cancel(form); });
+            this.Click("新增");
+            Assert.Equal("无", this.seen[2]);
         }
 
         [Fact]
@@ -53,7 +58,7 @@ namespace ZENLEREX.Client.Gy.Tests
         public void CopyAddsANewItemFromTheCurrentRow()
         {
             this.Choose("0101");
-            this.Answer(form => { this.seen.Add(Value(form, "MaterialGroupItemCode") + Value(form, "MaterialGroupItemName")); Save(form, "0103", Value(form, "MaterialGroupItemName")); }, this.Reply(), Cancel);
+            this.Answer(form => { this.seen.Add(Value(form, "MaterialGroupItemCode") + Value(form, "MaterialGroupItemName")); Save(form, "0103", Value(form, "MaterialGroupItemName")); }, this.Reply());
             this.Click("复制");
             Assert.Equal("0101钢材", this.seen[0]);
             Assert.Equal("01 原材料 0103 钢材 01 2 ", this.Item("0103"));
