@@ -250,10 +250,9 @@ namespace ZENLEREX.Client.Gy
                     }
                     break;
 
-                // Ctrl+C copies the current row. 0x20000 is the Keys.Control modifier bit; plain C
-                // falls through with no action.
+                // Ctrl+C copies the current row; plain C falls through with no action.
                 case Keys.C:
-                    if ((((int) Control.ModifierKeys) & 0x20000) == 0x20000)
+                    if ((Control.ModifierKeys & Keys.Control) == Keys.Control)
                     {
                         if (this.CopyButton.Enabled && this.SecurityOperation(sender, this.CopyButton.Tag.ToString()))
                         {
