@@ -44,7 +44,7 @@ namespace ZENLEREX.Client.Gy
             SaveButton.Name = "SaveButton";
             SaveButton.Click += new EventHandler(this.SaveButton_Click);
             base.AutoScaleBaseSize = new Size(6, 14);
-            base.ClientSize = new Size(0x188, 0x51);
+            base.ClientSize = new Size(392, 81);
             base.CodeInputObjectCode = "MaterialGroupItemCode";
             base.CodeLevelObjectCode = "CodeLevel";
             base.CodeSchemeCode = "Gy_MaterialGroupItem";
