@@ -69,27 +69,26 @@ namespace ZENLEREX.Client.Gy
         /// </summary>
         private bool SaveOperation()
         {
-            string str = null;
-            int num = 0;
-            string str2 = null;
+            string parentCode = null;
+            int codeLevel = 0;
+            string message = null;
             if (!base.CommonlyInputDataValidity())
             {
                 return false;
             }
-            bool flag = false;
             CommonFunction function = new CommonFunction();
-            MyInputText text = (MyInputText) base.FindControl(base.CodeInputObjectCode);
-            // On failure str2 holds the message to show and the code box gets focus so the user
-            // can correct it. On success str is the parent code and num the level, both written
-            // back into inputs so they travel in the saved data set.
-            if (!function.GetParentCode(text.TextBoxText.Trim(), base.CodeScheme, ref str, ref num, ref str2))
+            MyInputText codeInput = (MyInputText) base.FindControl(base.CodeInputObjectCode);
+            // On failure the message is shown and the code box gets focus so the user can correct
+            // it. On success the parent code and level are written back into inputs so they travel
+            // in the saved data set.
+            if (!function.GetParentCode(codeInput.TextBoxText.Trim(), base.CodeScheme, ref parentCode, ref codeLevel, ref message))
             {
-                MessageWindow.Show(str2, StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Hand);
-                text.Focus();
-                return flag;
+                MessageWindow.Show(message, StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                codeInput.Focus();
+                return false;
             }
-            ((MyInputText) base.FindControl(base.ParentCodeObjectCode)).TextBoxText = str;
-            ((MyInputText) base.FindControl(base.CodeLevelObjectCode)).TextBoxText = num.ToString();
+            ((MyInputText) base.FindControl(base.ParentCodeObjectCode)).TextBoxText = parentCode;
+            ((MyInputText) base.FindControl(base.CodeLevelObjectCode)).TextBoxText = codeLevel.ToString();
             DataSet ds = null;
             // Only states 0 and 1 build a data set; state 2 disables the save button, so ds stays
             // null only if Save runs while browsing.
@@ -103,28 +102,27 @@ namespace ZENLEREX.Client.Gy
                 ds = new AccessDataSet().CreatInDataSet(base.ServerUpdateOperationObjectCode);
                 base.CommonlyInputGetData(ds);
             }
-            DataSet set2 = null;
-            if (StaticVariable.sZENLEREXWebService.Execute(ds, ref set2))
+            DataSet outDataSet = null;
+            if (StaticVariable.sZENLEREXWebService.Execute(ds, ref outDataSet))
             {
                 // After a save, the shared list table is refreshed with the stored row so the tree
                 // list shows server values without a full reload.
                 if (base.QueryData != null)
                 {
                     base.UpdateQueryCondition();
-                    DataSet set3;
-                    if (this.QueryOperation(base.ServerQueryOperationObjectCode, out set3))
+                    DataSet queryDataSet;
+                    if (this.QueryOperation(base.ServerQueryOperationObjectCode, out queryDataSet))
                     {
-                        base.UpdateQueryData(set3.Tables[base.MainTableName]);
+                        base.UpdateQueryData(queryDataSet.Tables[base.MainTableName]);
                     }
                 }
-                flag = true;
                 MessageWindow.Show("保存完毕！", StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                return flag;
+                return true;
             }
             // A failed call is expected to return an Exception table whose first row carries the
             // message.
-            MessageWindow.Show(set2.Tables["Exception"].Rows[0]["Message"].ToString().Trim(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Hand);
-            return flag;
+            MessageWindow.Show(outDataSet.Tables["Exception"].Rows[0]["Message"].ToString().Trim(), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+            return false;
         }
 
         /// <summary>
