@@ -149,7 +149,6 @@ namespace ZENLEREX.Client.Gy
         {
             if ((base.gridQuery1.Rows.Count != base.gridQuery1.Rows.Fixed) && (base.gridQuery1.Row != (base.gridQuery1.Rows.Fixed - 1)))
             {
-                int row = base.gridQuery1.Row;
                 Gy_MaterialGroupItemEdit edit = new Gy_MaterialGroupItemEdit();
                 // Builds the key condition from the current grid row before the dialog reads it on
                 // load.
@@ -190,43 +189,40 @@ namespace ZENLEREX.Client.Gy
             {
                 if (this.SecurityOperation(sender, e.Button.Tag.ToString()))
                 {
-                    string str;
-                    if ((str = e.Button.Tag.ToString()) != null)
+                    string tag = e.Button.Tag.ToString();
+                    if (tag == "CopyButton")
                     {
-                        if (str == "CopyButton")
-                        {
-                            this.BrowseRowOperation(0, true);
-                        }
-                        else if (str == "AddButton")
-                        {
-                            this.AddRowOperation();
-                        }
-                        else if (str == "UpdateButton")
-                        {
-                            this.BrowseRowOperation(1, false);
-                        }
-                        else if (str == "BrowseButton")
-                        {
-                            this.BrowseRowOperation(2, false);
-                        }
-                        else if (str == "DelButton")
-                        {
-                            this.DeleteButtonOperation();
-                        }
-                        else if (str == "RefreshButton")
-                        {
-                            this.AddMaterialGroupCode();
-                        }
-                        else if (str == "SysHelpButton")
-                        {
-                            // Help is raised as an F1 key press so it follows the same path as the
-                            // F1 key.
-                            this.OnKeyDown(new KeyEventArgs(Keys.F1));
-                        }
-                        else if (str == "ExitButton")
-                        {
-                            base.Close();
-                        }
+                        this.BrowseRowOperation(0, true);
+                    }
+                    else if (tag == "AddButton")
+                    {
+                        this.AddRowOperation();
+                    }
+                    else if (tag == "UpdateButton")
+                    {
+                        this.BrowseRowOperation(1, false);
+                    }
+                    else if (tag == "BrowseButton")
+                    {
+                        this.BrowseRowOperation(2, false);
+                    }
+                    else if (tag == "DelButton")
+                    {
+                        this.DeleteButtonOperation();
+                    }
+                    else if (tag == "RefreshButton")
+                    {
+                        this.AddMaterialGroupCode();
+                    }
+                    else if (tag == "SysHelpButton")
+                    {
+                        // Help is raised as an F1 key press so it follows the same path as the
+                        // F1 key.
+                        this.OnKeyDown(new KeyEventArgs(Keys.F1));
+                    }
+                    else if (tag == "ExitButton")
+                    {
+                        base.Close();
                     }
                 }
             }
@@ -279,32 +275,28 @@ namespace ZENLEREX.Client.Gy
                 return true;
             }
             string securityCode = "Gy_MaterialGroupItem_Edit";
-            string str2;
-            if ((str2 = KeyString) != null)
+            if (KeyString != "CopyButton")
             {
-                if (str2 != "CopyButton")
-                {
-                    if (str2 == "AddButton")
-                    {
-                        return CommonFunction.Security(securityCode);
-                    }
-                    if (str2 == "UpdateButton")
-                    {
-                        return ((((base.gridQuery1.Rows.Count == base.gridQuery1.Rows.Fixed) || (base.gridQuery1.Row == (base.gridQuery1.Rows.Fixed - 1))) || CommonFunction.Security(securityCode)) ? true : false);
-                    }
-                    if (str2 == "DelButton")
-                    {
-                        if ((base.gridQuery1.Rows.Count != base.gridQuery1.Rows.Fixed) && (base.gridQuery1.Row != (base.gridQuery1.Rows.Fixed - 1)))
-                        {
-                            return CommonFunction.Security(securityCode);
-                        }
-                        return true;
-                    }
-                }
-                else
+                if (KeyString == "AddButton")
                 {
                     return CommonFunction.Security(securityCode);
                 }
+                if (KeyString == "UpdateButton")
+                {
+                    return (((base.gridQuery1.Rows.Count == base.gridQuery1.Rows.Fixed) || (base.gridQuery1.Row == (base.gridQuery1.Rows.Fixed - 1))) || CommonFunction.Security(securityCode));
+                }
+                if (KeyString == "DelButton")
+                {
+                    if ((base.gridQuery1.Rows.Count != base.gridQuery1.Rows.Fixed) && (base.gridQuery1.Row != (base.gridQuery1.Rows.Fixed - 1)))
+                    {
+                        return CommonFunction.Security(securityCode);
+                    }
+                    return true;
+                }
+            }
+            else
+            {
+                return CommonFunction.Security(securityCode);
             }
             return true;
         }
